@@ -10,7 +10,7 @@ using Xunit;
 
 public class GameTests
 {
-    // Free cells: (4,4), (6,4), (4,6), (7,6), (8,6); the rest are walls.
+    // Free cells: (4,4), (6,4), (4,6), (5,6); the rest are walls.
     const string SparseBoard = "##########|##########|##########|####..####|##########|####.#.###|##########|##########|##########|##########";
     // A row y1 with one free cell at x2 and blue cells up to the wall at x9; free cells in y2 and y3.
     const string RowBoard = "##########|##########|##########|##########|##########|##########|####....##|####....#.|##.BBBBBB#|##########";
@@ -63,8 +63,6 @@ public class GameTests
 
     static string Row(Scene _s, int _y) { return Lines(_s)[3 + 9 - _y]; }
 
-    static Enums.FigureForm[] Forms(params Enums.FigureForm[] _forms) { return _forms; }
-
     [Fact]
     public void StartShowsMenuAndBoard_PlayDealsThreeFigures()
     {
@@ -82,7 +80,7 @@ public class GameTests
     [Fact]
     public void FigureGoesBackFromWallAndEdge_FitsOnFreeCells_ThreeDropsDealNew()
     {
-        Scene s = Start(RowBoard, Forms(Enums.FigureForm.LINE_2_HORISONTAL, Enums.FigureForm.DOT, Enums.FigureForm.DOT));
+        Scene s = Start(RowBoard, new[] { Enums.FigureForm.LINE_2_HORISONTAL, Enums.FigureForm.DOT, Enums.FigureForm.DOT });
         Do(s, "click play");
         string output = Do(s, "drag left 9 2", "drag left 0 5");
         Assert.DoesNotContain("figure_put", output);
@@ -103,7 +101,7 @@ public class GameTests
     [Fact]
     public void FullRowAndColumnClear_BreakWallsBeside_AndScore()
     {
-        Scene s = Start(RowBoard, Forms(Enums.FigureForm.DOT, Enums.FigureForm.DOT, Enums.FigureForm.DOT));
+        Scene s = Start(RowBoard, new[] { Enums.FigureForm.DOT, Enums.FigureForm.DOT, Enums.FigureForm.DOT });
         Do(s, "click play");
         string output = Do(s, "drag left 2 1");
         Assert.Equal("##.#....#.", Row(s, 2));
@@ -117,7 +115,7 @@ public class GameTests
     [Fact]
     public void RotateTurnsFiguresAndSpendsARotation_NoneLeftOpensStore()
     {
-        Scene s = Start(RowBoard, Forms(Enums.FigureForm.LINE_2_HORISONTAL, Enums.FigureForm.T_TOP, Enums.FigureForm.DOT), 1);
+        Scene s = Start(RowBoard, new[] { Enums.FigureForm.LINE_2_HORISONTAL, Enums.FigureForm.T_TOP, Enums.FigureForm.DOT }, 1);
         Do(s, "click play", "click rotate");
         Assert.Equal("left LINE_2_VERTICAL bottom T_RIGHT right DOT", Lines(s)[1]);
         Assert.Equal("score 5 best 5 rotations 0", Lines(s)[0]);
@@ -158,7 +156,7 @@ public class GameTests
     [Fact]
     public void SecondStartContinuesTheSavedGame()
     {
-        Scene s = Start(RowBoard, Forms(Enums.FigureForm.DOT, Enums.FigureForm.LINE_2_HORISONTAL, Enums.FigureForm.DOT));
+        Scene s = Start(RowBoard, new[] { Enums.FigureForm.DOT, Enums.FigureForm.LINE_2_HORISONTAL, Enums.FigureForm.DOT });
         Do(s, "click play", "drag left 4 2");
         string state = s.State();
 
@@ -171,7 +169,7 @@ public class GameTests
     [Fact]
     public void NoFigureFits_GameOverClearsTheSave_InterstitialUnlessAdsRemoved()
     {
-        Scene s = Start(SparseBoard, Forms(Enums.FigureForm.DOT, Enums.FigureForm.CUBE_2x2, Enums.FigureForm.CUBE_2x2));
+        Scene s = Start(SparseBoard, new[] { Enums.FigureForm.DOT, Enums.FigureForm.CUBE_2x2, Enums.FigureForm.CUBE_2x2 });
         Do(s, "click play");
         string output = Do(s, "drag left 4 4");
         Assert.Equal("panels menu:hide play:hide gameover:show rotation:off store:off", Lines(s)[2]);
@@ -184,7 +182,7 @@ public class GameTests
         Assert.Equal("panels menu:hide play:show gameover:off rotation:off store:off", Lines(s)[2]);
         Assert.StartsWith("score 0", Lines(s)[0]);
 
-        s = Start(SparseBoard, Forms(Enums.FigureForm.DOT, Enums.FigureForm.CUBE_2x2, Enums.FigureForm.CUBE_2x2));
+        s = Start(SparseBoard, new[] { Enums.FigureForm.DOT, Enums.FigureForm.CUBE_2x2, Enums.FigureForm.CUBE_2x2 });
         PlayerPrefs.SetInt("Ads", 1);
         output = Do(s, "click play", "drag left 4 4");
         Assert.Contains("sound gameover", output);
@@ -194,7 +192,7 @@ public class GameTests
     [Fact]
     public void OnlyATurnFitsWithNoRotations_RotationPanel_WatchedAdGivesTwo()
     {
-        Scene s = Start(SparseBoard, Forms(Enums.FigureForm.DOT, Enums.FigureForm.LINE_2_VERTICAL, Enums.FigureForm.LINE_2_VERTICAL), 0);
+        Scene s = Start(SparseBoard, new[] { Enums.FigureForm.DOT, Enums.FigureForm.LINE_2_VERTICAL, Enums.FigureForm.LINE_2_VERTICAL }, 0);
         Do(s, "click play", "drag left 4 4");
         Assert.EndsWith("gameover:off rotation:show store:off", Lines(s)[2]);
 
@@ -226,7 +224,7 @@ public class GameTests
     [Fact]
     public void SoundSwitchIsRememberedOnNextStart_EffectsSilentWhileOff()
     {
-        Scene s = Start(RowBoard, Forms(Enums.FigureForm.DOT, Enums.FigureForm.DOT, Enums.FigureForm.DOT));
+        Scene s = Start(RowBoard, new[] { Enums.FigureForm.DOT, Enums.FigureForm.DOT, Enums.FigureForm.DOT });
         Do(s, "click sound");
         s = Start(_clear: false);
         string output = Do(s, "click play", "drag left 4 2");
