@@ -181,9 +181,12 @@ public class FigureGroup : MonoBehaviour
         gen.count_figure_candidate--;
         if (gen.count_figure_candidate == 0)
         {
-            gen.GenerateFigureInGame();
+            gen.GenerateFigureInGame(); // сохраняет слоты сама
         }
-        SaveManager.GetInstance().SM_setFigureReserv(false);
+        else
+        {
+            SaveManager.GetInstance().SM_setFigureReserv(false);
+        }
 
         // заполненные строки и столбцы, каждый один раз
         List<FigurePos> listRows = new List<FigurePos>();
