@@ -130,7 +130,13 @@ public class GameTests
     [Fact]
     public void EveryFormLoads_AndEachTurnIsAQuarterTurnBackToItself()
     {
-        Dictionary<Enums.FigureForm, FigureVariantStruct> figures = Start().generator.mapFigures;
+        // The file's decimal points read the same where the locale writes a decimal comma
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        Dictionary<Enums.FigureForm, FigureVariantStruct> figures;
+        try { figures = Start().generator.mapFigures; }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(0.5f, figures[Enums.FigureForm.CUBE_2x2].position2D.y);
         foreach (Enums.FigureForm form in Enum.GetValues<Enums.FigureForm>().Skip(1))
         {
             FigureVariantStruct f = figures[form];

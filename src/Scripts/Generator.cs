@@ -147,10 +147,10 @@ public class Generator : MonoBehaviour
                 fgs.nextRotateForm = (Enums.FigureForm)System.Enum.Parse(typeof(Enums.FigureForm), spData[5]);
 
                 string[] w_h = spData[2].Split(new[] { ":" }, System.StringSplitOptions.RemoveEmptyEntries);
-                fgs.scaleColl2D = new Vector2(float.Parse(w_h[0]) * 4, float.Parse(w_h[1]) * 4);
+                fgs.scaleColl2D = new Vector2(float.Parse(w_h[0], System.Globalization.CultureInfo.InvariantCulture) * 4, float.Parse(w_h[1], System.Globalization.CultureInfo.InvariantCulture) * 4);
 
                 string[] t_pos = spData[3].Split(new[] { ":" }, System.StringSplitOptions.RemoveEmptyEntries);
-                fgs.position2D = new Vector2(float.Parse(t_pos[0]), float.Parse(t_pos[1]));
+                fgs.position2D = new Vector2(float.Parse(t_pos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(t_pos[1], System.Globalization.CultureInfo.InvariantCulture));
 
 
                 string[] coords = spData[1].Split(new[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
