@@ -63,27 +63,27 @@ public class Generator : MonoBehaviour
         mapNodesEmpty[6, 6] = true;
 
 
-        mapNodesEmpty[3, 2] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[4, 2] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[5, 2] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[6, 2] = Random.Range(0, 2) == 1 ? true : false;
+        mapNodesEmpty[3, 2] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[4, 2] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[5, 2] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[6, 2] = Random.Range(0, 2) == 1;
 
-        mapNodesEmpty[2, 3] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[7, 3] = Random.Range(0, 2) == 1 ? true : false;
+        mapNodesEmpty[2, 3] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[7, 3] = Random.Range(0, 2) == 1;
 
-        mapNodesEmpty[2, 4] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[7, 4] = Random.Range(0, 2) == 1 ? true : false;
+        mapNodesEmpty[2, 4] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[7, 4] = Random.Range(0, 2) == 1;
 
-        mapNodesEmpty[2, 5] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[7, 5] = Random.Range(0, 2) == 1 ? true : false;
+        mapNodesEmpty[2, 5] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[7, 5] = Random.Range(0, 2) == 1;
 
-        mapNodesEmpty[2, 6] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[7, 6] = Random.Range(0, 2) == 1 ? true : false;
+        mapNodesEmpty[2, 6] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[7, 6] = Random.Range(0, 2) == 1;
 
-        mapNodesEmpty[3, 7] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[4, 7] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[5, 7] = Random.Range(0, 2) == 1 ? true : false;
-        mapNodesEmpty[6, 7] = Random.Range(0, 2) == 1 ? true : false;
+        mapNodesEmpty[3, 7] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[4, 7] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[5, 7] = Random.Range(0, 2) == 1;
+        mapNodesEmpty[6, 7] = Random.Range(0, 2) == 1;
 
     }
 
