@@ -122,9 +122,9 @@ public class Generator : MonoBehaviour
 
     public void CalcShadowMap()
     {
-        for (int y = 0; y < 10; y++)
+        for (int y = 0; y < maxMapSize; y++)
         {
-            for (int x = 0; x < 10; x++)
+            for (int x = 0; x < maxMapSize; x++)
             {
                 mapNodes[x, y].InitShadow();
             }
@@ -184,9 +184,9 @@ public class Generator : MonoBehaviour
         {
             yield return null;
             float start_alpha = 0;
-            for (int y = 0; y < 10; y++)
+            for (int y = 0; y < maxMapSize; y++)
             {
-                for (int x = 0; x < 10; x++)
+                for (int x = 0; x < maxMapSize; x++)
                 {
                     if (mapNodes[x, y].isBusy)
                     {
@@ -200,9 +200,9 @@ public class Generator : MonoBehaviour
                 break;
         }
 
-        for (int y = 0; y < 10; y++)
+        for (int y = 0; y < maxMapSize; y++)
         {
-            for (int x = 0; x < 10; x++)
+            for (int x = 0; x < maxMapSize; x++)
             {
                 if (mapNodes[x, y].isBusy)
                 {
@@ -215,9 +215,9 @@ public class Generator : MonoBehaviour
         {
             yield return null;
             float start_alpha = 1f;
-            for (int y = 0; y < 10; y++)
+            for (int y = 0; y < maxMapSize; y++)
             {
-                for (int x = 0; x < 10; x++)
+                for (int x = 0; x < maxMapSize; x++)
                 {
                     if (mapNodes[x, y].isBusy)
                     {
@@ -235,9 +235,9 @@ public class Generator : MonoBehaviour
     public void ClearMap(bool _toEmpty)
     {
 
-        for (int y = 0; y < 10; y++)
+        for (int y = 0; y < maxMapSize; y++)
         {
-            for (int x = 0; x < 10; x++)
+            for (int x = 0; x < maxMapSize; x++)
             {
 
                 if (mapNodesEmpty[x, y] || _toEmpty == true)
@@ -306,9 +306,9 @@ public class Generator : MonoBehaviour
         var strData = _s_map.Split(new char[] { '^' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         int cnt = 0;
-        for (int y = 0; y < 10; y++)
+        for (int y = 0; y < maxMapSize; y++)
         {
-            for (int x = 0; x < 10; x++)
+            for (int x = 0; x < maxMapSize; x++)
             {
                 Enums.ColorNode nd = (Enums.ColorNode)int.Parse(strData[cnt]);
                 mapNodes[x, y].ChangeColor(nd);
@@ -406,7 +406,7 @@ public class Generator : MonoBehaviour
     {
         int lnR = 1;
         int lnC = 2;
-        for (int x = 0; x < 10; x++)
+        for (int x = 0; x < maxMapSize; x++)
         {
             if (mapNodes[x, _el_y].isBusy == false)
             {
@@ -510,9 +510,9 @@ public class Generator : MonoBehaviour
     bool IsVerifyFigure(List<FigurePos> _listPosFigureElements)
     {
         bool result = true;
-        for (int y = 0; y < 10; y++)
+        for (int y = 0; y < maxMapSize; y++)
         {
-            for (int x = 0; x < 10; x++)
+            for (int x = 0; x < maxMapSize; x++)
             {
                 if (mapNodes[x, y].isBusy == false)
                 {
@@ -551,7 +551,7 @@ public class Generator : MonoBehaviour
         //  вокруг  ячеек которые анимируем
         foreach (FigurePos fgp in _listRows)
         {
-            for (int w = 0; w < 10; w++)
+            for (int w = 0; w < maxMapSize; w++)
             {
                 if ((fgp.x - w) >= 0 && mapNodes[fgp.x - w, fgp.y].isLock == false && mapNodes[fgp.x - w, fgp.y].isBusy == true)
                 {
@@ -621,7 +621,7 @@ public class Generator : MonoBehaviour
         //============  TOP + BOTTOM  ==================
         foreach (FigurePos fgp in _listColumns)
         {
-            for (int w = 0; w < 10; w++)
+            for (int w = 0; w < maxMapSize; w++)
             {
                 if ((fgp.y - w) >= 0 && mapNodes[fgp.x, fgp.y - w].isLock == false && mapNodes[fgp.x, fgp.y - w].isBusy == true)
                 {
