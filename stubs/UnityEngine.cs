@@ -107,8 +107,6 @@ namespace UnityEngine
 
         public bool activeSelf { get { return active; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public void SetActive(bool _value) { active = _value; }
 
         public T AddComponent<T>() where T : Component, new()
